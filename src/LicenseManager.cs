@@ -400,6 +400,8 @@ sealed class LicenseManager
                 return minutes / 60L;
             case Dimension.Days:
                 return minutes / 60L / 24L;
+            case Dimension.Weeks:
+                return minutes / 60L / 24L / 7L;
             case Dimension.Months:
                 return minutes / 60L / 24L / 30L;
             default:
@@ -1201,7 +1203,7 @@ sealed class LicenseManager
     {
         WaitForInitialization();
         // With a trial enabled, the variant that also offers trial activation is used.
-        ShowPopup(IsTrialEnabled() ? PopupType.RegistrationWithTrial : PopupType.Registration);
+        ShowPopup(IsTrialEnabled() ? PopupType.TrialRegistrationDirectly : PopupType.RetailRegistrationDirectly);
     }
 
     public void ShowRenewalPopup()

@@ -49,9 +49,11 @@ namespace WeldaLio.Services
                 return false;
             }
 
-            // Needs at least two dash-separated parts; a code with no dash after the prefix makes
-            // parts[1] throw.
             string[] parts = codeToVerify.Split(new[] { '-' }, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length < 2)
+            {
+                return false;
+            }
 
             // The last character of the second part picks the check: "j" needs a matching
             // checksum, anything else passes.
@@ -92,6 +94,10 @@ namespace WeldaLio.Services
             }
 
             string[] parts = orderToVerify.Split(new[] { '-' }, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length < 2)
+            {
+                return false;
+            }
 
             string verificationCode = parts[1].Substring(parts[1].Length - 1, 1);
             switch (verificationCode)
@@ -217,7 +223,7 @@ namespace WeldaLio.Services
         /// Tokens are turned back into symbols first, so a code whose dashes were replaced still
         /// splits at its last dash.
         /// </summary>
-        private static bool IsOrderCodeString(string value)
+        internal static bool IsOrderCodeString(string value)
         {
             if (string.IsNullOrEmpty(value))
             {
