@@ -20,7 +20,7 @@ namespace WeldaLio.Services
         /// </summary>
         public bool TryLoad(SymmetricKey key, PlatformBindings bindings, out LocalRegistration value)
         {
-            return TryLoad(key, bindings, registration => registration.CurrentBindings, out value);
+            return TryLoad(key, bindings, delegate(LocalRegistration registration) { return registration.CurrentBindings; }, out value);
         }
     }
 }

@@ -19,7 +19,7 @@ namespace WeldaLio.Services
         /// </summary>
         public bool TryLoad(SymmetricKey key, PlatformBindings bindings, out LocalActivation value)
         {
-            return TryLoad(key, bindings, activation => activation.CurrentBindings, out value);
+            return TryLoad(key, bindings, delegate(LocalActivation activation) { return activation.CurrentBindings; }, out value);
         }
     }
 }

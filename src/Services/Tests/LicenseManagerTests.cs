@@ -84,7 +84,7 @@ namespace WeldaLio.Services.Tests
             manager.Initialize();
             manager.StartRegistrationCheck();
 
-            Assert.That(() => manager.IsBusy(), Is.True.After(30000, 100));
+            Assert.That(delegate { return manager.IsBusy(); }, Is.True.After(30000, 100));
             Assert.AreEqual("Tested product", manager.GetProductName());
             Assert.IsTrue(new LocalStateStore(Project.PlatformType, Project.Version).Exists());
             Assert.IsFalse(manager.IsLicensed());
@@ -259,7 +259,7 @@ namespace WeldaLio.Services.Tests
 
             popup.Show();
 
-            Assert.That(() => TestHost.ServerLogged("Refused RegistrationRequest " + popupCode), Is.True.After(5000, 100));
+            Assert.That(delegate { return TestHost.ServerLogged("Refused RegistrationRequest " + popupCode); }, Is.True.After(5000, 100));
             Assert.IsFalse(manager.IsLicensed());
         }
 

@@ -48,7 +48,7 @@ namespace WeldaLio.Services.Tests
                     ServerLines.Add(line.Data);
             };
             _server.BeginOutputReadLine();
-            Assert.That(() => ServerLogged("Listening on " + ServerUrl), Is.True.After(30000, 100));
+            Assert.That(delegate { return ServerLogged("Listening on " + ServerUrl); }, Is.True.After(30000, 100));
         }
 
         public static void StopServer()
