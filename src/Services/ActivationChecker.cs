@@ -14,7 +14,7 @@ namespace WeldaLio.Services
 
         public bool HasCommand()
         {
-            return _args.Length > 1 && Array.Exists(Commands, IsCommand);
+            return Array.Exists(Commands, IsCommand);
         }
 
         public bool IsActivateTrialCommand()

@@ -42,11 +42,10 @@ namespace LicenseServer
                     var body = new MemoryStream();
                     context.Request.InputStream.CopyTo(body);
                     var request = (ServiceRequest)XmlSerialization.Deserialize(XmlSerializers.ServiceRequest, key.Decrypt(body.ToArray()));
-                    XmlSerializer serializer = null;
-                    object refusal = request == null ? null : Refuse(request, out serializer);
+                    object refusal = request == null ? null : Refuse(request);
                     if (refusal != null)
                     {
-                        answer = key.Encrypt(XmlSerialization.Serialize(serializer, refusal));
+                        answer = key.Encrypt(XmlSerialization.Serialize(new XmlSerializer(refusal.GetType()), refusal));
                         Console.WriteLine("Refused " + request.Type + (request.LicenseCode == null ? string.Empty : " " + request.LicenseCode));
                     }
                 }
@@ -65,32 +64,24 @@ namespace LicenseServer
         /// The refusal of the request's kind: code 1 and a message; for an unbind, one such result
         /// per binding. Null for a request kind the clients don't send.
         /// </summary>
-        static object Refuse(ServiceRequest request, out XmlSerializer serializer)
+        static object Refuse(ServiceRequest request)
         {
             string message = "The stand-in license server refuses " + request.Type + ".";
-            serializer = null;
             switch (request.Type)
             {
                 case MessageType.ActivationRequest:
-                    serializer = XmlSerializers.LocalActivation;
                     return new LocalActivation { ClientResponseCode = ClientActivationResponseCode.WrongRequest, Message = message };
                 case MessageType.RegistrationRequest:
-                    serializer = XmlSerializers.LocalRegistration;
                     return new LocalRegistration { ClientResponseCode = ClientRegistrationResponseCode.WrongRequest, Message = message };
                 case MessageType.RenewalRequest:
-                    serializer = XmlSerializers.LocalRenewal;
                     return new LocalRenewal { ClientResponseCode = ClientRenewalResponseCode.WrongRequest, Message = message };
                 case MessageType.LicenseValidationRequest:
-                    serializer = XmlSerializers.LocalLicenseValidation;
                     return new LocalLicenseValidation { ClientResponseCode = ClientLicenseValidationResponseCode.WrongRequest, Message = message };
                 case MessageType.CheckUpdatesRequest:
-                    serializer = XmlSerializers.LocalProductUpdates;
                     return new LocalProductUpdates { ClientResponseCode = ClientCheckUpdatesResponseCode.WrongRequest, Message = message };
                 case MessageType.SubscribeForNewsRequest:
-                    serializer = XmlSerializers.LocalSubscribeForNews;
                     return new LocalSubscribeForNews { ClientResponseCode = ClientSubscribeForNewsResponseCode.WrongRequest, Message = message };
                 case MessageType.UnbindHardwareRequest:
-                    serializer = XmlSerializers.LocalUnbindManyHardware;
                     int count = request.BindingsToUnbind == null ? 0 : request.BindingsToUnbind.Length;
                     var results = new LocalUnbindHardwareResult[count];
                     for (int index = 0; index < count; index++)
