@@ -20,8 +20,8 @@ sealed class LicenseManager
     LocalRegistration _registration;
     MessageDisplay _displayPluginError;
     ProjectOptionsManualProtection _productProtection;
-    bool _validationStarted;
-    bool _validationFinished;
+    bool _busy;
+    bool _initialized;
 
     readonly ThreadGuard _productsLocker = new ThreadGuard();
     readonly ThreadGuard _almelixLocker = new ThreadGuard();
@@ -32,24 +32,24 @@ sealed class LicenseManager
 
     private bool IsInitialized()
     {
-        return _validationFinished;
+        return _initialized;
     }
 
     private void SetInitialized(bool value)
     {
-        _validationFinished = value;
+        _initialized = value;
     }
 
     public bool IsBusy()
     {
-        return _validationStarted;
+        return _busy;
     }
 
     public void SetBusy(bool value)
     {
         lock (_almelixLocker)
         {
-            _validationStarted = value;
+            _busy = value;
         }
     }
 
