@@ -84,7 +84,7 @@ sealed class LicenseManager
         var activationType = _productProtection.PopupsSettingsV2.ShowActivationType;
         // Popups are hidden only when the activation type is set and equals DoNotShow. An unset
         // value leaves them visible.
-        var hidePopups = activationType.HasValue && _productProtection.PopupsSettingsV2.ShowActivationType.Value == ShowActivationPopupType.DoNotShow;
+        var hidePopups = activationType.HasValue && activationType.Value == ShowActivationPopupType.DoNotShow;
         _displayPluginError = new MessageDisplay(_productProtection.ProductName, _productProtection.PopupsSettingsV2.HowToClose, hidePopups);
         LoadLocalState();
         SetInitialized(true);

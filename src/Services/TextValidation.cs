@@ -21,8 +21,7 @@ namespace WeldaLio.Services
             {
                 return false;
             }
-            string emailLowerCase = email.ToLower();
-            return EmailPattern.IsMatch(emailLowerCase);
+            return EmailPattern.IsMatch(email.ToLower());
         }
     }
 }
